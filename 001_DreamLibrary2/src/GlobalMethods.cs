@@ -70,7 +70,7 @@ namespace DreamLibrary2
         /// <summary>
         /// The returned vector is a copy of the Global.vector3 scratch value.
         /// </summary>
-        public static Vector3 v2tov3(Vector2 v2)
+        public static Vector3 v2tov3(this Vector2 v2)
         {
             Global.vector3.X = v2.X;
             Global.vector3.Y = v2.Y;

@@ -175,8 +175,8 @@ namespace KubeBallv2
                     varSpeed = maxSpeed;
 
                 if (GameStateManager.state == GameStateManager.GameState.arcadeMode)
-                    if (ArcadeMode.cpuType == ArcadeMode.CpuType.easy ||
-                        ArcadeMode.cpuType == ArcadeMode.CpuType.medium)
+                    if (ArcadeMode.cpuType == Kube.KubeType.ice ||
+                        ArcadeMode.cpuType == Kube.KubeType.gum)
                     {
                         if (varSpeed > fireSpeed)
                             varSpeed = fireSpeed;
@@ -574,13 +574,13 @@ namespace KubeBallv2
 
                 switch (paddle.side)
                 {
-                    case Paddle.macroPaddle.left:
+                    case 0:
                         if (overlay.isAlive == true)
                             shadowParticles.spawn(DrawLeft(), 1f, DrawTop(), scaledHeight, 5f, direction, match);
                         else
                             hitParticles.spawn(DrawLeft(), 1f, DrawTop(), scaledHeight, 5f, direction, match);
                         break;
-                    case Paddle.macroPaddle.right:
+                    case 1:
                         if (overlay.isAlive == true)
                             shadowParticles.spawn(DrawRight(), 1f, DrawTop(), scaledHeight, 5f, direction, match);
                         else

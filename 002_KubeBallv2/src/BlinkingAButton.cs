@@ -22,7 +22,7 @@ namespace KubeBallv2
             targetScale = .25f;
             blinkRate = .7f;
             s = new SString();
-            s.INIT(s.findCharacter(SString.SpecialCharacter.AstPack).ToString(), 
+            s.INIT(s.findCharacter(SString.SpecialCharacter.aButton).ToString(), 
                 Color.White, 
                 Vector2.Zero,
                 .5f);

@@ -60,7 +60,7 @@ namespace KubeBallv2
             else return false;
         }
 
-        public bool pressButton(Buttons b, int player)
+        public bool pressButton(Buttons b, int player = 0)
         {
             if ( controller[player].pad.IsButtonDown(b) && controller[player].oldPad.IsButtonUp(b) )
             {
@@ -68,7 +68,7 @@ namespace KubeBallv2
             }
             else return false;
         }
-        public bool holdButton(Buttons b, int player)
+        public bool holdButton(Buttons b, int player = 0)
         {
             if (controller[player].pad.IsButtonDown(b))
             {
@@ -96,7 +96,7 @@ namespace KubeBallv2
             }
             else return false;
         }
-        public bool holdLeft(int player)
+        public bool holdLeft(int player = 0)
         {
             if (controller[player].pad.ThumbSticks.Left.X < -.1)
             {
@@ -104,7 +104,7 @@ namespace KubeBallv2
             }
             else return false;
         }
-        public bool holdRight(int player)
+        public bool holdRight(int player = 0)
         {
             if (controller[player].pad.ThumbSticks.Left.X > .1)
             {
@@ -117,7 +117,7 @@ namespace KubeBallv2
         /// The repeat timer is shared by every direction and player, so a move on either stick uses
         /// up the 0.15 second window.
         /// </summary>
-        public bool pressUp(int player)
+        public bool pressUp(int player = 0)
         {
             if (controller[player].pad.ThumbSticks.Left.Y > .1)
             {
@@ -128,7 +128,7 @@ namespace KubeBallv2
             }
             return false;
         }
-        public bool pressDown(int player)
+        public bool pressDown(int player = 0)
         {
             if (controller[player].pad.ThumbSticks.Left.Y < -.1)
             {

@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using KubeBallv2.Specials;
 using DreamLibrary2;
-using DreamLibrary2.Tools;
 
 #endregion
 

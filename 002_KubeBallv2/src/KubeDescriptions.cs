@@ -18,7 +18,7 @@ namespace KubeBallv2
         public static string[] desc;
 
         /// <summary>
-        /// Fills parallel lookup tables indexed by KubeNumber. The arrays hold 12 entries, one per
+        /// Fills parallel lookup tables indexed by Kube.KubeType. The arrays hold 12 entries, one per
         /// kube listed here. Adding a kube means enlarging all four arrays, or its index runs past
         /// the end.
         /// </summary>
@@ -32,45 +32,45 @@ namespace KubeBallv2
             desc = new string[12];
 
             // Kinetic and ninja share the same primary colour.
-            colorOne[(int)KubeNumber.kinetic] = Colors.ninjaBlue();
-            colorOne[(int)KubeNumber.fire] = Color.Red;
-            colorOne[(int)KubeNumber.frost] = Colors.coolBlue();
-            colorOne[(int)KubeNumber.gum] = Colors.pink();
-            colorOne[(int)KubeNumber.spark] = Colors.ninjaOrange();
-            colorOne[(int)KubeNumber.magic] = Color.Yellow;
-            colorOne[(int)KubeNumber.ninja] = Colors.ninjaBlue();
-            colorOne[(int)KubeNumber.cowboy] = Colors.brown();
-            colorOne[(int)KubeNumber.atom] = Color.Aqua;
-            colorOne[(int)KubeNumber.shadow] = Colors.purple();
-            colorOne[(int)KubeNumber.machine] = Color.Silver;
-            colorOne[(int)KubeNumber.ancient] = Colors.sand();
+            colorOne[(int)Kube.KubeType.kinetic] = Colors.ninjaBlue();
+            colorOne[(int)Kube.KubeType.fire] = Color.Red;
+            colorOne[(int)Kube.KubeType.ice] = Colors.coolBlue();
+            colorOne[(int)Kube.KubeType.gum] = Colors.pink();
+            colorOne[(int)Kube.KubeType.lightning] = Colors.ninjaOrange();
+            colorOne[(int)Kube.KubeType.magic] = Color.Yellow;
+            colorOne[(int)Kube.KubeType.ninja] = Colors.ninjaBlue();
+            colorOne[(int)Kube.KubeType.cowboy] = Colors.brown();
+            colorOne[(int)Kube.KubeType.atom] = Color.Aqua;
+            colorOne[(int)Kube.KubeType.shadow] = Colors.purple();
+            colorOne[(int)Kube.KubeType.machine] = Color.Silver;
+            colorOne[(int)Kube.KubeType.ancient] = Colors.sand();
 
-            names[(int)KubeNumber.kinetic] = "KINETIC KUBE";
-            names[(int)KubeNumber.fire] = "FIRE KUBE";
-            names[(int)KubeNumber.frost] = "FROST KUBE";
-            names[(int)KubeNumber.gum] = "GUM KUBE";
-            names[(int)KubeNumber.spark] = "SPARK KUBE";
-            names[(int)KubeNumber.magic] = "MAGIC KUBE";
-            names[(int)KubeNumber.ninja] = "NINJA KUBE";
-            names[(int)KubeNumber.cowboy] = "COWBOY KUBE";
-            names[(int)KubeNumber.atom] = "ATOM KUBE";
-            names[(int)KubeNumber.shadow] = "SHADOW KUBE";
-            names[(int)KubeNumber.machine] = "MACHINE KUBE";
-            names[(int)KubeNumber.ancient] = "ANCIENT KUBE";
+            names[(int)Kube.KubeType.kinetic] = "KINETIC KUBE";
+            names[(int)Kube.KubeType.fire] = "FIRE KUBE";
+            names[(int)Kube.KubeType.ice] = "FROST KUBE";
+            names[(int)Kube.KubeType.gum] = "GUM KUBE";
+            names[(int)Kube.KubeType.lightning] = "SPARK KUBE";
+            names[(int)Kube.KubeType.magic] = "MAGIC KUBE";
+            names[(int)Kube.KubeType.ninja] = "NINJA KUBE";
+            names[(int)Kube.KubeType.cowboy] = "COWBOY KUBE";
+            names[(int)Kube.KubeType.atom] = "ATOM KUBE";
+            names[(int)Kube.KubeType.shadow] = "SHADOW KUBE";
+            names[(int)Kube.KubeType.machine] = "MACHINE KUBE";
+            names[(int)Kube.KubeType.ancient] = "ANCIENT KUBE";
 
             // Descriptions are upper case, in line with the names.
-            desc[(int)KubeNumber.kinetic] = "CREATES 3 KINETIC PADDLES";
-            desc[(int)KubeNumber.fire] = "FIRES PLAY BALL AT OPPONENT";
-            desc[(int)KubeNumber.frost] = "FREEZES OPPONENT";
-            desc[(int)KubeNumber.gum] = "CATCHES AND SHOOTS BALL";
-            desc[(int)KubeNumber.spark] = "REVERSES OPPONENT CONTROLS";
-            desc[(int)KubeNumber.magic] = "CREATES AN ILLUSIONARY BALL";
-            desc[(int)KubeNumber.ninja] = "THROWS A SMOKE BOMB";
-            desc[(int)KubeNumber.cowboy] = "SHOOTS MISSILE AT PLAY BALL";
-            desc[(int)KubeNumber.atom] = "GROWS AND SHRINKS PADDLES";
-            desc[(int)KubeNumber.shadow] = "TURNS BALL INVISIBLE";
-            desc[(int)KubeNumber.machine] = "CREATES VACUUM NEAR OPPONENT";
-            desc[(int)KubeNumber.ancient] = "CONTROLS TIME";
+            desc[(int)Kube.KubeType.kinetic] = "CREATES 3 KINETIC PADDLES";
+            desc[(int)Kube.KubeType.fire] = "FIRES PLAY BALL AT OPPONENT";
+            desc[(int)Kube.KubeType.ice] = "FREEZES OPPONENT";
+            desc[(int)Kube.KubeType.gum] = "CATCHES AND SHOOTS BALL";
+            desc[(int)Kube.KubeType.lightning] = "REVERSES OPPONENT CONTROLS";
+            desc[(int)Kube.KubeType.magic] = "CREATES AN ILLUSIONARY BALL";
+            desc[(int)Kube.KubeType.ninja] = "THROWS A SMOKE BOMB";
+            desc[(int)Kube.KubeType.cowboy] = "SHOOTS MISSILE AT PLAY BALL";
+            desc[(int)Kube.KubeType.atom] = "GROWS AND SHRINKS PADDLES";
+            desc[(int)Kube.KubeType.shadow] = "TURNS BALL INVISIBLE";
+            desc[(int)Kube.KubeType.machine] = "CREATES VACUUM NEAR OPPONENT";
+            desc[(int)Kube.KubeType.ancient] = "CONTROLS TIME";
         }
     }
 }

@@ -1158,7 +1158,7 @@ namespace KubeBallv2
                 this.difficultyString[8].INIT("ULTRA TOUGH", Color.Red,
                     GlobalMethods.getV2(kubes[8].DrawRight() + 100, kubes[8].position.Y), 0.5f);
                 this.difficultyString[9].INIT("INSANE", Color.Red,
-                    GlobalMethods.getV2(kubes[0].DrawRight() + 100, kubes[9].position.Y), 0.5f);
+                    GlobalMethods.getV2(kubes[9].DrawRight() + 100, kubes[9].position.Y), 0.5f);
                 this.difficultyString[10].INIT("EPIC", Color.MediumPurple,
                     GlobalMethods.getV2(kubes[10].DrawRight() + 100, kubes[10].position.Y), 0.5f);
             }
@@ -2241,13 +2241,13 @@ namespace KubeBallv2
                 this.text.Add(new SString());
 
                 this.text[0].INIT("WWW.QUAVETRO.COM", Color.White, GlobalMethods.getV2(130, 80), 0.4f);
-                this.text[1].INIT(this.text[0].findCharacter(SString.SpecialCharacter.n) + "QUAVETRO",
+                this.text[1].INIT(this.text[0].findCharacter(SString.SpecialCharacter.atSign) + "QUAVETRO",
                     Colors.ninjaBlue(), GlobalMethods.getV2(130, 80), 0.4f);
                 this.text[2].INIT("MUSIC BY " , Color.White, GlobalMethods.getV2(130, 150), 0.4f);
                 this.text[3].INIT("SOUNDSMITH", Colors.purple(), GlobalMethods.getV2(130, 150), 0.4f);
-                this.text[4].INIT("COMPOSER" +this.text[0].findCharacter(SString.SpecialCharacter.n) + "MAIL.EXAMPLE",
+                this.text[4].INIT("COMPOSER" +this.text[0].findCharacter(SString.SpecialCharacter.atSign) + "MAIL.EXAMPLE",
                     Colors.ninjaOrange(), GlobalMethods.getV2(130, 80), 0.4f);
-                this.text[5].INIT("PRESS " + this.text[0].findCharacter(SString.SpecialCharacter.left_shoulder) + 
+                this.text[5].INIT("PRESS " + this.text[0].findCharacter(SString.SpecialCharacter.leftBumper) + 
                     " TO TELL FRIENDS", Color.White, GlobalMethods.getV2(130, 80), 0.4f);
                 this.text[6].INIT("ABOUT THIS GAME", Color.White, GlobalMethods.getV2(130, 80), 0.4f);
 
@@ -2397,16 +2397,16 @@ namespace KubeBallv2
                 this.information.INIT("CHEAT CODES ON TWITTER",
                     Color.White, new Vector2(130, 200), 0.4f);
                 this.twitterTag = new SString();
-                this.twitterTag.INIT(this.twitterTag.findCharacter(SString.SpecialCharacter.n) + "QUAVETRO",
+                this.twitterTag.INIT(this.twitterTag.findCharacter(SString.SpecialCharacter.atSign) + "QUAVETRO",
                     Colors.ninjaBlue(), new Vector2(130, 200), 0.5f);
                 this.twitterTag.updatePosition(GlobalMethods.getV2(this.information.position.X + 20, this.information.bottom() + 10));
 
                 this.directionsOne = new SString();
-                this.directionsOne.INIT("PRESS " + this.directionsOne.findCharacter(SString.SpecialCharacter.y) +
+                this.directionsOne.INIT("PRESS " + this.directionsOne.findCharacter(SString.SpecialCharacter.yButton) +
                     " TO ENTER A CHEAT CODE", Color.White, new Vector2(130, 400), 0.4f);
 
                 this.directionsTwo = new SString();
-                this.directionsTwo.INIT("PRESS " + this.directionsTwo.findCharacter(SString.SpecialCharacter.x) +
+                this.directionsTwo.INIT("PRESS " + this.directionsTwo.findCharacter(SString.SpecialCharacter.xButton) +
                     " TO REMOVE ALL CHEATS.", Color.White, new Vector2(130, 200), 0.4f);
                 this.directionsTwo.updatePosition(GlobalMethods.getV2(this.directionsOne.position.X, this.directionsOne.bottom() + 10));
             }

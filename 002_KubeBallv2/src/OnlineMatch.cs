@@ -1217,7 +1217,7 @@ namespace KubeBallv2
                 instructions.Add(new SString());
 
                 instructions[0].INIT(
-                    "PRESS " + instructions[0].findCharacter(SString.SpecialCharacter.A)
+                    "PRESS " + instructions[0].findCharacter(SString.SpecialCharacter.aButton)
                     + " TO READY",
                     Color.White, GlobalMethods.getV2(
                     ScreenDimensions.center.X, ScreenDimensions.height * 0.5f
@@ -1227,7 +1227,7 @@ namespace KubeBallv2
                     instructions[0].position.Y
                     ));
 
-                instructions[1].INIT(instructions[1].findCharacter(SString.SpecialCharacter.START)
+                instructions[1].INIT(instructions[1].findCharacter(SString.SpecialCharacter.start)
                     + " TO INVITE",
                     Color.White, GlobalMethods.getV2(
                     ScreenDimensions.center.X, ScreenDimensions.height * 0.6f

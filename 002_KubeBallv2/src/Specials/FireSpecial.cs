@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Media;
 using DreamLibrary2;
-using DreamLibrary2.Tools;
 
 #endregion
 

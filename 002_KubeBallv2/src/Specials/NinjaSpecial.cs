@@ -241,7 +241,7 @@ namespace KubeBallv2.Specials
                 // Puffs start nearly invisible at scale 0.05 and grow toward targetScale (0.5 to
                 // 1.0) as they drift.
                 initialize(spawnPoint, Color.White, 0.0f, 0.0f, 0.05f, SpriteEffects.None);
-                color = new Color(255, 255, (byte)Global.random.Next(240, 255), 255);
+                color = new Color(255, 255, Global.random.Next(240, 255), 255);
                 rotation = MathHelper.ToRadians(Global.random.Next(0, 360));
                 targetScale = Global.random.Next(5, 11) / 10.0f;
                 // Spin of -100 to -51 degrees per second, always the same direction.
