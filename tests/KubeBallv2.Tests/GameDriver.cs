@@ -35,6 +35,8 @@ namespace KubeBallv2.Tests
             storage = storageFolder ?? Path.Combine(Path.GetTempPath(), "kubeball-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("KUBEBALL_STORAGE", storage);
             Guide.setPaidForTest(paid);
+            // A game of an earlier test leaves the screen it drew in this static.
+            GameStateManager.drawstate = GameStateManager.GameState.splash;
             game = new Game1();
             game.RunOneFrame();
             pads = new IntPtr[padCount];
@@ -103,7 +105,15 @@ namespace KubeBallv2.Tests
         {
             until(() => splashState() == "showPressStart", 30);
             press(Buttons.Start);
-            until(() => on(GameStateManager.GameState.mainMenu));
+            until(() => on(GameStateManager.GameState.mainMenu) && field(game.mainMenu.showTitle, "phase").ToString() == "active");
+        }
+
+        /// <summary>
+        /// A field of the game's that it keeps to itself.
+        /// </summary>
+        public static object field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         /// <summary>
@@ -117,7 +127,7 @@ namespace KubeBallv2.Tests
 
         public string splashState()
         {
-            return typeof(Splash).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.splash).ToString();
+            return field(game.splash, "state").ToString();
         }
 
         public void Dispose()

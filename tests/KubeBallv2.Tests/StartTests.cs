@@ -18,5 +18,25 @@ namespace KubeBallv2.Tests
                 Assert.True(TrialManager.isTrial);
             }
         }
+
+        [Fact]
+        public void anUnlockSavedByTheGameIsReadBackAtTheNextStart()
+        {
+            string storage;
+            using (GameDriver driver = new GameDriver())
+            {
+                storage = driver.storage;
+                driver.toTitleMenu();
+                Assert.False(XmlSaveReader.saveData.levelUnlocked[5]);
+                XmlSaveReader.xbox_save(driver.game, 5);
+            }
+            XmlSaveReader.initialize();
+            using (GameDriver driver = new GameDriver(storageFolder: storage))
+            {
+                Assert.False(XmlSaveReader.saveData.levelUnlocked[5]);
+                driver.toTitleMenu();
+                Assert.True(XmlSaveReader.saveData.levelUnlocked[5]);
+            }
+        }
     }
 }
