@@ -1,6 +1,7 @@
 // Stand-in for the console's networking (Microsoft.Xna.Framework.Net). XNA carried sessions over
 // Xbox LIVE (PlayerMatch) or the local network (SystemLink); here both session types go through
-// this same small replacement, which links copies of the game running on this machine:
+// this same small replacement, which links two copies of the game running on this machine, a
+// host and one client (the game only makes sessions of two):
 // * A host listens on TCP (an ephemeral port) and answers discovery on a fixed UDP port. Every
 //   message is a length-prefixed frame, so each packet arrives whole and in order, whatever the
 //   SendDataOptions say.
@@ -20,6 +21,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -30,27 +32,17 @@ namespace Microsoft.Xna.Framework.Net
 {
     public enum NetworkSessionType
     {
-        Local,
-        SystemLink,
-        PlayerMatch,
-        Ranked
+        Local, SystemLink, PlayerMatch, Ranked
     }
 
     public enum NetworkSessionState
     {
-        Creating,
-        Lobby,
-        Playing,
-        Ended
+        Creating, Lobby, Playing, Ended
     }
 
     public enum SendDataOptions
     {
-        None,
-        Reliable,
-        InOrder,
-        ReliableInOrder,
-        Chat
+        None, Reliable, InOrder, ReliableInOrder, Chat
     }
 
     public class NetworkSessionProperties
@@ -100,9 +92,7 @@ namespace Microsoft.Xna.Framework.Net
             Write(value.Y);
         }
 
-        /// <summary>
-        /// The game calls Flush() to start a new packet, so it empties the writer, as SendData does.
-        /// </summary>
+        // The game calls Flush() to start a new packet, so it empties the writer, as SendData does.
         public override void Flush()
         {
             OutStream.SetLength(0);
@@ -151,17 +141,13 @@ namespace Microsoft.Xna.Framework.Net
 
     public class NetworkGamer : Gamer
     {
-        internal byte id;
         internal NetworkSession session;
         internal bool ready;
-        internal bool wireReady;    // host only: the value a gamer who joins now is told
 
         public bool IsLocal { get; internal set; }
         public TimeSpan RoundtripTime { get; internal set; }
 
-        /// <summary>
-        /// Set on a local gamer, the change also goes to the other copies of the game.
-        /// </summary>
+        // Set on the local gamer, the change also goes to the other copy of the game.
         public bool IsReady
         {
             get { return ready; }
@@ -169,7 +155,7 @@ namespace Microsoft.Xna.Framework.Net
             {
                 ready = value;
                 if (IsLocal && session != null)
-                    session.sendFrom(this, NetworkSession.Ready, new byte[] { (byte)(value ? 1 : 0) });
+                    session.send(NetworkSession.Ready, w => w.Write(value));
             }
         }
     }
@@ -181,20 +167,15 @@ namespace Microsoft.Xna.Framework.Net
         public SignedInGamer SignedInGamer { get; internal set; }
         public bool IsDataAvailable { get { return inbox.Count > 0; } }
 
-        /// <summary>
-        /// Copies the writer's bytes, empties the writer and sends them as one packet to every
-        /// remote gamer.
-        /// </summary>
+        // Sends the writer's bytes as one packet, if anyone is there, and empties the writer.
         public void SendData(PacketWriter data, SendDataOptions options)
         {
             byte[] bytes = data.take();
             if (session != null)
-                session.sendFrom(this, NetworkSession.Data, bytes);
+                session.send(NetworkSession.Data, w => w.Write(bytes));
         }
 
-        /// <summary>
-        /// Loads exactly one packet into the reader (Position 0, Length n) and returns n.
-        /// </summary>
+        // Loads exactly one packet into the reader (Position 0, Length n) and returns n.
         public int ReceiveData(PacketReader data, out NetworkGamer sender)
         {
             if (inbox.Count == 0)
@@ -210,7 +191,7 @@ namespace Microsoft.Xna.Framework.Net
     {
         internal IPEndPoint host;
         internal NetworkSessionType type;
-        internal List<SignedInGamer> localGamers;
+        internal SignedInGamer gamer;    // who found it, and joins
 
         public QualityOfService QualityOfService { get; internal set; }
         public int OpenPublicGamerSlots { get; internal set; }
@@ -228,40 +209,9 @@ namespace Microsoft.Xna.Framework.Net
     public class NetworkSession : IDisposable
     {
         // Frame kinds: a frame is [int32 length][byte kind][body].
-        const byte Query = 1, Found = 2, Hello = 3, Welcome = 4, Refused = 5, Joined = 6, Left = 7, Start = 8, End = 9;
-        internal const byte Ready = 10, Data = 11;
-        const string Magic = "KubeBall.Net/1";
-
-        /// <summary>
-        /// One TCP link: on the host, one per joined copy; on a client, the link to the host.
-        /// </summary>
-        class Peer
-        {
-            public readonly TcpClient tcp;
-            public readonly BinaryReader reader;
-            public readonly List<NetworkGamer> gamers = new List<NetworkGamer>();
-
-            public Peer(TcpClient _tcp)
-            {
-                tcp = _tcp;
-                tcp.NoDelay = true;
-                tcp.SendTimeout = 5000;
-                tcp.ReceiveTimeout = 5000;    // until the handshake is over
-                reader = new BinaryReader(tcp.GetStream());
-            }
-
-            public void write(byte[] frame)
-            {
-                try
-                {
-                    tcp.GetStream().Write(frame, 0, frame.Length);
-                }
-                catch (Exception)
-                {
-                    tcp.Close();    // its reader thread then reports the loss
-                }
-            }
-        }
+        const byte Query = 1, Found = 2, Hello = 3, Welcome = 4, Refused = 5, Start = 6, End = 7;
+        internal const byte Ready = 8, Data = 9;
+        const string Magic = "KubeBall.Net/2";
 
         public static event EventHandler<InviteAcceptedEventArgs> InviteAccepted;
 
@@ -273,17 +223,16 @@ namespace Microsoft.Xna.Framework.Net
 #pragma warning restore CS0067
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
-        readonly object sync = new object();    // guards peers, roster and the writes
+        readonly object sync = new object();    // guards the link, the writes and what a joiner is told
         readonly ConcurrentQueue<Action> incoming = new ConcurrentQueue<Action>();
-        readonly List<NetworkGamer> all = new List<NetworkGamer>();
-        readonly List<NetworkGamer> remote = new List<NetworkGamer>();
+        readonly List<NetworkGamer> all = new List<NetworkGamer>(), remote = new List<NetworkGamer>();
         readonly List<LocalNetworkGamer> locals = new List<LocalNetworkGamer>();
-        readonly List<Peer> peers = new List<Peer>();
-        readonly List<NetworkGamer> roster = new List<NetworkGamer>();    // host: the gamers as the I/O threads know them
         readonly NetworkSessionType type;
         readonly bool isHost;
+        readonly LocalNetworkGamer me;
         int maxGamers, privateSlots;
-        byte nextId;
+        TcpClient link;    // to the other copy of the game
+        NetworkGamer other;    // the gamer at the other end
         TcpListener listener;
         UdpClient discovery;
         volatile NetworkSessionState state = NetworkSessionState.Lobby;
@@ -296,56 +245,30 @@ namespace Microsoft.Xna.Framework.Net
         public bool IsDisposed { get { return disposed; } }
         public int BytesPerSecondSent { get { return 0; } }
         public int BytesPerSecondReceived { get { return 0; } }
+        public bool IsEveryoneReady { get { return all.TrueForAll(gamer => gamer.IsReady); } }
 
-        public bool IsEveryoneReady
-        {
-            get
-            {
-                foreach (NetworkGamer gamer in AllGamers)
-                    if (!gamer.IsReady)
-                        return false;
-                return true;
-            }
-        }
+        internal static int DiscoveryPort { get { return int.Parse(setting("KUBEBALL_NET_PORT", "31300")); } }
+        internal static IPAddress DiscoveryAddress { get { return IPAddress.Parse(setting("KUBEBALL_NET_ADDRESS", "127.0.0.1")); } }
 
-        NetworkSession(NetworkSessionType _type, bool _isHost)
+        NetworkSession(NetworkSessionType _type, bool _isHost, SignedInGamer gamer)
         {
             type = _type;
             isHost = _isHost;
+            me = new LocalNetworkGamer { SignedInGamer = gamer, Gamertag = gamer.Gamertag, IsLocal = true, session = this };
+            locals.Add(me);
             AllGamers = new GamerCollection<NetworkGamer>(all);
             LocalGamers = new GamerCollection<LocalNetworkGamer>(locals);
             RemoteGamers = new GamerCollection<NetworkGamer>(remote);
         }
 
-        internal static int DiscoveryPort
-        {
-            get
-            {
-                string value = Environment.GetEnvironmentVariable("KUBEBALL_NET_PORT");
-                return string.IsNullOrEmpty(value) ? 31300 : int.Parse(value);
-            }
-        }
-
-        internal static IPAddress DiscoveryAddress
-        {
-            get
-            {
-                string value = Environment.GetEnvironmentVariable("KUBEBALL_NET_ADDRESS");
-                return string.IsNullOrEmpty(value) ? IPAddress.Loopback : IPAddress.Parse(value);
-            }
-        }
-
         internal static void raiseInviteAcceptedForTest(InviteAcceptedEventArgs args)
         {
-            EventHandler<InviteAcceptedEventArgs> handler = InviteAccepted;
-            if (handler != null)
-                handler(null, args);
+            InviteAccepted?.Invoke(null, args);
         }
 
         public static IAsyncResult BeginCreate(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, int maxGamers, int privateGamerSlots, NetworkSessionProperties sessionProperties, AsyncCallback callback, object asyncState)
         {
-            List<SignedInGamer> gamers = localGamers == null ? null : new List<SignedInGamer>(localGamers);
-            return later(150, () => create(sessionType, gamers, maxGamers, privateGamerSlots), callback, asyncState);
+            return later(150, () => create(sessionType, first(localGamers), maxGamers, privateGamerSlots), callback, asyncState);
         }
 
         public static NetworkSession EndCreate(IAsyncResult result)
@@ -355,8 +278,7 @@ namespace Microsoft.Xna.Framework.Net
 
         public static IAsyncResult BeginFind(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers, NetworkSessionProperties searchProperties, AsyncCallback callback, object asyncState)
         {
-            List<SignedInGamer> gamers = localGamers == null ? null : new List<SignedInGamer>(localGamers);
-            return later(50, () => new AvailableNetworkSessionCollection(find(sessionType, gamers, true)), callback, asyncState);
+            return later(50, () => new AvailableNetworkSessionCollection(find(sessionType, first(localGamers), true)), callback, asyncState);
         }
 
         public static AvailableNetworkSessionCollection EndFind(IAsyncResult result)
@@ -364,13 +286,11 @@ namespace Microsoft.Xna.Framework.Net
             return (AvailableNetworkSessionCollection)StubAsyncResult.end(result);
         }
 
-        /// <summary>
-        /// Connects and shakes hands synchronously; the session returned is in the Lobby with every
-        /// gamer in it, the host first.
-        /// </summary>
+        // Connects and shakes hands synchronously: the session returned is in the Lobby with both
+        // gamers, the host first.
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
-            NetworkSession session = new NetworkSession(availableSession.type, false);
+            NetworkSession session = new NetworkSession(availableSession.type, false, availableSession.gamer);
             TcpClient tcp = new TcpClient(availableSession.host.AddressFamily);
             try
             {
@@ -378,26 +298,20 @@ namespace Microsoft.Xna.Framework.Net
                 if (Task.WaitAny(new Task[] { connect }, 5000) < 0)
                     throw new TimeoutException("The session did not answer.");
                 connect.GetAwaiter().GetResult();
-                Peer host = new Peer(tcp);
-                host.write(frame(Hello, w =>
-                {
-                    w.Write((byte)availableSession.localGamers.Count);
-                    foreach (SignedInGamer gamer in availableSession.localGamers)
-                        w.Write(gamer.Gamertag ?? "");
-                }));
-                BinaryReader r = readFrame(host);
+                tune(tcp);
+                write(tcp, frame(Hello, w => w.Write(session.me.Gamertag ?? "")));
+                BinaryReader r = readFrame(tcp);
                 byte kind = r.ReadByte();
                 if (kind == Refused)
                     throw new InvalidOperationException(r.ReadString());
                 if (kind != Welcome)
                     throw new InvalidDataException("The session answered with something else than a welcome.");
-                session.state = (NetworkSessionState)r.ReadByte();
-                Queue<SignedInGamer> mine = new Queue<SignedInGamer>(availableSession.localGamers);
-                for (int i = r.ReadByte(); i > 0; i--)
-                    session.add(session.readGamer(r, mine));
+                session.other = new NetworkGamer { Gamertag = r.ReadString(), ready = r.ReadBoolean(), session = session };
+                session.all.AddRange(new NetworkGamer[] { session.other, session.me });
+                session.remote.Add(session.other);
                 tcp.ReceiveTimeout = 0;
-                session.peers.Add(host);
-                thread(() => session.readFrom(host));
+                session.link = tcp;
+                thread(() => session.serve(tcp, false));
                 return session;
             }
             catch (Exception)
@@ -407,21 +321,17 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
-        /// <summary>
-        /// No invite service here: this joins the first session of any type found on this
-        /// machine that has a slot left, public or private.
-        /// </summary>
+        // No invite service here: this joins the session found on this machine, whatever its type,
+        // if it has a slot left, public or private.
         public static NetworkSession JoinInvited(IEnumerable<SignedInGamer> localGamers)
         {
-            List<AvailableNetworkSession> found = find(null, localGamers == null ? null : new List<SignedInGamer>(localGamers), false);
+            List<AvailableNetworkSession> found = find(null, first(localGamers), false);
             if (found.Count == 0)
                 throw new InvalidOperationException("No session to join was found on this machine.");
             return Join(found[0]);
         }
 
-        /// <summary>
-        /// Applies what arrived since the last call and raises the events, on the calling thread.
-        /// </summary>
+        // Applies what arrived since the last call and raises the events, on the calling thread.
         public void Update()
         {
             Action action;
@@ -436,51 +346,45 @@ namespace Microsoft.Xna.Framework.Net
             lock (sync)
             {
                 state = NetworkSessionState.Playing;
-                send(frame(Start, null), null);
+                send(Start, null);
             }
             queue(started);
         }
 
-        /// <summary>
-        /// Back to the Lobby with nobody ready; a no-op unless Playing.
-        /// </summary>
+        // Back to the Lobby with nobody ready; a no-op unless Playing.
         public void EndGame()
         {
             if (!isHost || disposed || state != NetworkSessionState.Playing)
                 return;
             lock (sync)
             {
-                state = NetworkSessionState.Lobby;
-                foreach (NetworkGamer gamer in roster)
-                    gamer.wireReady = false;
-                send(frame(End, null), null);
+                toLobby();
+                send(End, null);
             }
-            foreach (NetworkGamer gamer in all)
-                gamer.ready = false;
             queue(() => raise(GameEnded, new GameEndedEventArgs()));
         }
 
-        /// <summary>
-        /// Closes the links; idempotent, safe from any thread and from inside an event handler, and
-        /// raises nothing.
-        /// </summary>
+        // Idempotent, safe from any thread and from inside an event handler; raises nothing.
         public void Dispose()
         {
-            List<Peer> closing;
             lock (sync)
             {
                 if (disposed)
                     return;
                 disposed = true;
-                closing = new List<Peer>(peers);
-                peers.Clear();
+                if (link != null)
+                    link.Close();
             }
             if (listener != null)
                 listener.Stop();
             if (discovery != null)
                 discovery.Close();
-            foreach (Peer peer in closing)
-                peer.tcp.Close();
+        }
+
+        static string setting(string name, string fallback)
+        {
+            string value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
         }
 
         static IAsyncResult later(int delay, Func<object> work, AsyncCallback callback, object asyncState)
@@ -508,18 +412,21 @@ namespace Microsoft.Xna.Framework.Net
             new Thread(body) { IsBackground = true, Name = "NetworkSession" }.Start();
         }
 
-        static void need(List<SignedInGamer> gamers)
+        // The game passes a list of its one active gamer, or null when nobody is signed in.
+        static SignedInGamer first(IEnumerable<SignedInGamer> gamers)
         {
-            if (gamers == null || gamers.Count == 0)
+            SignedInGamer gamer = gamers == null ? null : gamers.FirstOrDefault();
+            if (gamer == null)
                 throw new ArgumentException("No signed-in gamer was given to the network session.");
+            return gamer;
         }
 
-        static NetworkSession create(NetworkSessionType type, List<SignedInGamer> gamers, int maxGamers, int privateSlots)
+        static NetworkSession create(NetworkSessionType type, SignedInGamer gamer, int maxGamers, int privateSlots)
         {
-            need(gamers);
-            NetworkSession session = new NetworkSession(type, true);
+            NetworkSession session = new NetworkSession(type, true, gamer);
             session.maxGamers = maxGamers;
             session.privateSlots = privateSlots;
+            session.all.Add(session.me);
             try
             {
                 session.discovery = new UdpClient(new IPEndPoint(DiscoveryAddress, DiscoveryPort));
@@ -531,23 +438,16 @@ namespace Microsoft.Xna.Framework.Net
                 session.Dispose();
                 throw new InvalidOperationException("Could not host on " + DiscoveryAddress + ":" + DiscoveryPort + " (is a session already hosted on this machine?): " + e.Message, e);
             }
-            foreach (SignedInGamer gamer in gamers)
-                session.add(new LocalNetworkGamer { SignedInGamer = gamer, Gamertag = gamer.Gamertag, IsLocal = true, id = session.nextId++, session = session });
-            session.roster.AddRange(session.all);
             thread(session.answerFinds);
             thread(session.acceptJoins);
             return session;
         }
 
-        /// <summary>
-        /// Asks the discovery address for about a second and keeps the sessions that fit.
-        /// </summary>
-        static List<AvailableNetworkSession> find(NetworkSessionType? type, List<SignedInGamer> gamers, bool publicSlotsOnly)
+        // Asks the discovery address for about a second, and keeps the session there if it fits.
+        static List<AvailableNetworkSession> find(NetworkSessionType? type, SignedInGamer gamer, bool publicSlotsOnly)
         {
-            need(gamers);
             IPEndPoint target = new IPEndPoint(DiscoveryAddress, DiscoveryPort);
             List<AvailableNetworkSession> found = new List<AvailableNetworkSession>();
-            List<string> seen = new List<string>();
             byte[] ask = frame(Query, w => w.Write(Magic));
             using (UdpClient udp = new UdpClient(target.AddressFamily))
             {
@@ -564,26 +464,23 @@ namespace Microsoft.Xna.Framework.Net
                             IPEndPoint from = null;
                             BinaryReader r = new BinaryReader(new MemoryStream(udp.Receive(ref from)));
                             r.ReadInt32();
-                            if (r.ReadByte() != Found || r.ReadString() != Magic)
+                            if (r.ReadByte() != Found || r.ReadString() != Magic || found.Count > 0)
                                 continue;
                             NetworkSessionType sessionType = (NetworkSessionType)r.ReadByte();
                             NetworkSessionState sessionState = (NetworkSessionState)r.ReadByte();
                             int max = r.ReadByte(), privateSlots = r.ReadByte(), count = r.ReadByte();
-                            IPEndPoint host = new IPEndPoint(from.Address, r.ReadUInt16());
                             int openPublic = Math.Max(0, max - privateSlots - count);
-                            if ((type != null && sessionType != type) || sessionState != NetworkSessionState.Lobby
-                                || (publicSlotsOnly ? openPublic : max - count) < 1 || seen.Contains(host.ToString()))
-                                continue;
-                            seen.Add(host.ToString());
-                            found.Add(new AvailableNetworkSession
-                            {
-                                host = host,
-                                type = sessionType,
-                                localGamers = gamers,
-                                CurrentGamerCount = count,
-                                OpenPublicGamerSlots = openPublic,
-                                QualityOfService = new QualityOfService { IsAvailable = true, AverageRoundtripTime = clock.Elapsed }
-                            });
+                            if ((type == null || sessionType == type) && sessionState == NetworkSessionState.Lobby
+                                && (publicSlotsOnly ? openPublic : max - count) >= 1)
+                                found.Add(new AvailableNetworkSession
+                                {
+                                    host = new IPEndPoint(from.Address, r.ReadUInt16()),
+                                    type = sessionType,
+                                    gamer = gamer,
+                                    CurrentGamerCount = count,
+                                    OpenPublicGamerSlots = openPublic,
+                                    QualityOfService = new QualityOfService { IsAvailable = true, AverageRoundtripTime = clock.Elapsed }
+                                });
                         }
                         catch (Exception)
                         {
@@ -608,56 +505,45 @@ namespace Microsoft.Xna.Framework.Net
             return bytes;
         }
 
-        static BinaryReader readFrame(Peer peer)
+        static BinaryReader readFrame(TcpClient tcp)
         {
-            int length = peer.reader.ReadInt32();
+            byte[] head = new byte[4];
+            tcp.GetStream().ReadExactly(head);
+            int length = BinaryPrimitives.ReadInt32LittleEndian(head);
             if (length < 1 || length > 1 << 20)
                 throw new InvalidDataException("Bad frame length.");
-            byte[] body = peer.reader.ReadBytes(length);
-            if (body.Length < length)
-                throw new EndOfStreamException();
+            byte[] body = new byte[length];
+            tcp.GetStream().ReadExactly(body);
             return new BinaryReader(new MemoryStream(body));
         }
 
-        static void writeGamers(BinaryWriter w, List<NetworkGamer> gamers, List<NetworkGamer> theirs)
+        static void tune(TcpClient tcp)
         {
-            w.Write((byte)gamers.Count);
-            foreach (NetworkGamer gamer in gamers)
+            tcp.NoDelay = true;
+            tcp.SendTimeout = 5000;
+            tcp.ReceiveTimeout = 5000;    // until the handshake is over
+        }
+
+        static void write(TcpClient tcp, byte[] bytes)
+        {
+            try
             {
-                w.Write(gamer.id);
-                w.Write(gamer.Gamertag ?? "");
-                w.Write(gamer.wireReady);
-                w.Write(theirs != null && theirs.Contains(gamer));
+                tcp.GetStream().Write(bytes, 0, bytes.Length);
+            }
+            catch (Exception)
+            {
+                tcp.Close();    // its reading thread then reports the loss
             }
         }
 
-        NetworkGamer readGamer(BinaryReader r, Queue<SignedInGamer> mine)
+        internal void send(byte kind, Action<BinaryWriter> body)
         {
-            byte id = r.ReadByte();
-            string tag = r.ReadString();
-            bool ready = r.ReadBoolean();
-            NetworkGamer gamer = new NetworkGamer();
-            if (r.ReadBoolean() && mine != null && mine.Count > 0)
-                gamer = new LocalNetworkGamer { SignedInGamer = mine.Dequeue(), IsLocal = true };
-            gamer.id = id;
-            gamer.Gamertag = tag;
-            gamer.ready = ready;
-            gamer.session = this;
-            return gamer;
-        }
-
-        void add(NetworkGamer gamer)
-        {
-            all.Add(gamer);
-            if (gamer.IsLocal)
-                locals.Add((LocalNetworkGamer)gamer);
-            else
-                remote.Add(gamer);
-        }
-
-        NetworkGamer gamerWith(byte id)
-        {
-            return all.Find(gamer => gamer.id == id);
+            byte[] bytes = frame(kind, body);
+            lock (sync)
+            {
+                if (link != null)
+                    write(link, bytes);
+            }
         }
 
         void queue(Action action)
@@ -674,47 +560,15 @@ namespace Microsoft.Xna.Framework.Net
 
         void started()
         {
-            foreach (LocalNetworkGamer gamer in locals)
-                gamer.inbox.Clear();    // packets from before the start belong to the last game
+            me.inbox.Clear();    // packets from before the start belong to the last game
             raise(GameStarted, new GameStartedEventArgs());
         }
 
-        void ended()
+        void toLobby()
         {
             state = NetworkSessionState.Lobby;
             foreach (NetworkGamer gamer in all)
                 gamer.ready = false;
-            raise(GameEnded, new GameEndedEventArgs());
-        }
-
-        void leave(NetworkGamer gamer)
-        {
-            all.Remove(gamer);
-            remote.Remove(gamer);
-            raise(GamerLeft, new GamerLeftEventArgs());
-        }
-
-        /// <summary>
-        /// Sends a frame to every link but one; the caller may already hold the lock.
-        /// </summary>
-        void send(byte[] bytes, Peer except)
-        {
-            lock (sync)
-            {
-                foreach (Peer peer in peers)
-                    if (peer != except)
-                        peer.write(bytes);
-            }
-        }
-
-        internal void sendFrom(NetworkGamer gamer, byte kind, byte[] body)
-        {
-            lock (sync)
-            {
-                if (kind == Ready)
-                    gamer.wireReady = body[0] != 0;
-                send(frame(kind, w => { w.Write(gamer.id); w.Write(body); }), null);
-            }
         }
 
         void answerFinds()
@@ -737,7 +591,7 @@ namespace Microsoft.Xna.Framework.Net
                             w.Write((byte)state);
                             w.Write((byte)maxGamers);
                             w.Write((byte)privateSlots);
-                            w.Write((byte)roster.Count);
+                            w.Write((byte)(link == null ? 1 : 2));
                             w.Write((ushort)((IPEndPoint)listener.LocalEndpoint).Port);
                         });
                     discovery.Send(reply, reply.Length, from);
@@ -755,8 +609,9 @@ namespace Microsoft.Xna.Framework.Net
             {
                 try
                 {
-                    Peer peer = new Peer(listener.AcceptTcpClient());
-                    thread(() => readFrom(peer));
+                    TcpClient tcp = listener.AcceptTcpClient();
+                    tune(tcp);
+                    thread(() => serve(tcp, true));
                 }
                 catch (Exception)
                 {
@@ -765,131 +620,88 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
-        void readFrom(Peer peer)
+        // Reads a link on its own thread and queues what the game sees for Update. The host
+        // answers a joiner's hello here, even while its Update isn't called.
+        void serve(TcpClient tcp, bool hello)
         {
             try
             {
+                if (hello)
+                    welcome(tcp, readFrame(tcp));
                 while (!disposed)
                 {
-                    BinaryReader r = readFrame(peer);
-                    receive(peer, r.ReadByte(), r);
+                    BinaryReader r = readFrame(tcp);
+                    NetworkGamer sender = other;
+                    byte kind = r.ReadByte();
+                    if (kind == Ready)
+                    {
+                        bool value = r.ReadBoolean();
+                        queue(() => sender.ready = value);
+                    }
+                    else if (kind == Data)
+                    {
+                        byte[] body = r.ReadBytes((int)r.BaseStream.Length - 1);
+                        queue(() => me.inbox.Enqueue(new KeyValuePair<NetworkGamer, byte[]>(sender, body)));
+                    }
+                    else if (kind == Start)
+                    {
+                        queue(() => { state = NetworkSessionState.Playing; started(); });
+                    }
+                    else if (kind == End)
+                    {
+                        queue(() => { toLobby(); raise(GameEnded, new GameEndedEventArgs()); });
+                    }
                 }
             }
             catch (Exception)
             {
                 // closed, dropped, refused or garbled: the link is gone
             }
-            lose(peer);
+            lose(tcp);
         }
 
-        /// <summary>
-        /// On an I/O thread: the host answers and relays at once; what the game sees is queued.
-        /// </summary>
-        void receive(Peer peer, byte kind, BinaryReader r)
+        // The host lets a copy join while in the Lobby with nobody joined yet.
+        void welcome(TcpClient tcp, BinaryReader r)
         {
-            if (kind == Hello && isHost)
-            {
-                welcome(peer, r);
-            }
-            else if (kind == Joined)
-            {
-                List<NetworkGamer> joined = new List<NetworkGamer>();
-                for (int i = r.ReadByte(); i > 0; i--)
-                    joined.Add(readGamer(r, null));
-                queue(() => joined.ForEach(add));
-            }
-            else if (kind == Left)
-            {
-                List<byte> ids = new List<byte>(r.ReadBytes(r.ReadByte()));
-                queue(() => ids.ForEach(id => { NetworkGamer gamer = gamerWith(id); if (gamer != null) leave(gamer); }));
-            }
-            else if (kind == Start)
-            {
-                queue(() => { state = NetworkSessionState.Playing; started(); });
-            }
-            else if (kind == End)
-            {
-                queue(ended);
-            }
-            else if (kind == Ready || kind == Data)
-            {
-                byte id = r.ReadByte();
-                byte[] body = r.ReadBytes((int)(r.BaseStream.Length - r.BaseStream.Position));
-                if (isHost)
-                {
-                    NetworkGamer from = peer.gamers.Find(gamer => gamer.id == id);
-                    if (from == null)
-                        return;
-                    lock (sync)
-                    {
-                        if (kind == Ready)
-                            from.wireReady = body[0] != 0;
-                        send(frame(kind, w => { w.Write(id); w.Write(body); }), peer);
-                    }
-                }
-                queue(() =>
-                {
-                    NetworkGamer sender = gamerWith(id);
-                    if (sender == null)
-                        return;
-                    if (kind == Ready)
-                        sender.ready = body[0] != 0;
-                    else
-                        foreach (LocalNetworkGamer gamer in locals)
-                            gamer.inbox.Enqueue(new KeyValuePair<NetworkGamer, byte[]>(sender, body));
-                });
-            }
-        }
-
-        /// <summary>
-        /// The host lets a copy join while in the Lobby with room for its gamers.
-        /// </summary>
-        void welcome(Peer peer, BinaryReader r)
-        {
-            List<NetworkGamer> joined = new List<NetworkGamer>();
+            if (r.ReadByte() != Hello)
+                throw new InvalidDataException("The joiner did not say hello.");
+            NetworkGamer joined = new NetworkGamer { Gamertag = r.ReadString(), session = this };
             lock (sync)
             {
-                int count = r.ReadByte();
                 string refusal = disposed ? "The session has ended."
                     : state != NetworkSessionState.Lobby ? "The game has already started."
-                    : roster.Count + count > maxGamers ? "The session is full."
+                    : (link == null ? 1 : 2) >= maxGamers ? "The session is full."
                     : null;
                 if (refusal != null)
                 {
-                    peer.write(frame(Refused, w => w.Write(refusal)));
+                    write(tcp, frame(Refused, w => w.Write(refusal)));
                     throw new IOException(refusal);    // ends this link
                 }
-                for (int i = 0; i < count; i++)
-                    joined.Add(new NetworkGamer { Gamertag = r.ReadString(), id = nextId++, session = this });
-                roster.AddRange(joined);
-                peer.write(frame(Welcome, w => { w.Write((byte)state); writeGamers(w, roster, joined); }));
-                send(frame(Joined, w => writeGamers(w, joined, null)), null);
-                peer.gamers.AddRange(joined);
-                peers.Add(peer);
+                write(tcp, frame(Welcome, w => { w.Write(me.Gamertag ?? ""); w.Write(me.ready); }));
+                link = tcp;
+                other = joined;
             }
-            peer.tcp.ReceiveTimeout = 0;
-            queue(() => joined.ForEach(add));
+            tcp.ReceiveTimeout = 0;
+            queue(() => { all.Add(joined); remote.Add(joined); });
         }
 
-        /// <summary>
-        /// A link closed or dropped: its gamers leave, and a client whose host went also ends.
-        /// </summary>
-        void lose(Peer peer)
+        // The link closed or dropped: the other gamer leaves; a client whose host went also ends.
+        void lose(TcpClient tcp)
         {
-            peer.tcp.Close();
+            tcp.Close();
+            NetworkGamer gone;
             lock (sync)
             {
-                if (!peers.Remove(peer))
-                    return;    // never joined, or closed by Dispose
-                foreach (NetworkGamer gamer in peer.gamers)
-                    roster.Remove(gamer);
-                if (isHost)
-                    send(frame(Left, w => { w.Write((byte)peer.gamers.Count); peer.gamers.ForEach(gamer => w.Write(gamer.id)); }), null);
+                if (tcp != link)
+                    return;    // a refused joiner
+                link = null;
+                gone = other;
             }
             queue(() =>
             {
-                foreach (NetworkGamer gamer in isHost ? peer.gamers : new List<NetworkGamer>(remote))
-                    leave(gamer);
+                all.Remove(gone);
+                remote.Remove(gone);
+                raise(GamerLeft, new GamerLeftEventArgs());
                 if (!isHost)
                 {
                     state = NetworkSessionState.Ended;

@@ -543,12 +543,10 @@ namespace KubeBallv2
                         // Vector2, so the loop runs until the reader is exhausted.
                         for (int i = 0; packetReader.Position < packetReader.Length; i++)
                         {
-                            // The index i tracks list positions, not reads: after a spawn byte the
-                            // direction is appended at i+1, and the loop's i++ then lands past it
-                            // only because the next byte goes to the end of the list. This relies
-                            // on messages being empty when reading starts.
+                            // A spawn byte's direction follows it in the list, so the byte just
+                            // read is the list's last entry, not entry i.
                             messages.Add(packetReader.ReadByte());
-                            if (isPowerBallMessage((byte)messages[i]))
+                            if (isPowerBallMessage((byte)messages[messages.Count - 1]))
                             {
                                 messages.Add(packetReader.ReadVector2());
                             }

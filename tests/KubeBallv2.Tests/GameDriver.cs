@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,8 +36,10 @@ namespace KubeBallv2.Tests
             storage = storageFolder ?? Path.Combine(Path.GetTempPath(), "kubeball-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("KUBEBALL_STORAGE", storage);
             Guide.setPaidForTest(paid);
-            // A game of an earlier test leaves the screen it drew in this static.
+            // A game of an earlier test leaves the screen it drew, and its invite handler, in
+            // statics: a process of the program holds only one game.
             GameStateManager.drawstate = GameStateManager.GameState.splash;
+            typeof(NetworkSession).GetField("InviteAccepted", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             game = new Game1();
             game.RunOneFrame();
             pads = new IntPtr[padCount];
