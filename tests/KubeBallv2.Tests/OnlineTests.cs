@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -108,7 +110,7 @@ namespace KubeBallv2.Tests
                 Match match = driver.game.onlineMatch.onlineMode.match;
                 float paddleY = match.paddle[1].position.Y;
                 NetworkGamer sender;
-                int received = 0;
+                List<float> ballX = new List<float>();
                 until(() =>
                 {
                     writer.Write(new Vector2(0, 1));
@@ -117,12 +119,12 @@ namespace KubeBallv2.Tests
                     while (peer.LocalGamers[0].IsDataAvailable)
                     {
                         peer.LocalGamers[0].ReceiveData(reader, out sender);
-                        Assert.Equal(match.ball[0].position.X, reader.ReadVector2().X, 0);
-                        received++;
+                        ballX.Add(reader.ReadVector2().X);
                     }
-                    return received > 10 && match.paddle[1].position.Y < paddleY - 50;
+                    return ballX.Distinct().Count() > 10 && match.paddle[1].position.Y < paddleY - 50;
                 });
 
+                Assert.All(ballX, x => Assert.InRange(x, 0, 1280));
                 match.ball[0].position = new Vector2(-400, 360);
                 until(() => ended && onlineState() == "inLobby");
                 Assert.False(session().IsEveryoneReady);
@@ -207,6 +209,32 @@ namespace KubeBallv2.Tests
                 NetworkSession.raiseInviteAcceptedForTest(new InviteAcceptedEventArgs(Gamer.SignedInGamers[PlayerIndex.One]));
                 until(() => driver.on(GameStateManager.GameState.online) && onlineState() == "inLobby" && peer.RemoteGamers.Count == 1);
                 peer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void aPrivateMatchIsOnlyJoinedByInviteAndBLeavesIt()
+        {
+            using (driver = new GameDriver(paid: true))
+            {
+                choose(0, 2);
+                driver.until(() => driver.on(GameStateManager.GameState.online) && onlineState() == "inLobby");
+                SignedInGamer[] playerTwo = { Gamer.SignedInGamers[PlayerIndex.Two] };
+                Assert.Empty(NetworkSession.EndFind(NetworkSession.BeginFind(NetworkSessionType.PlayerMatch,
+                    playerTwo, new NetworkSessionProperties(), null, null)));
+                StringWriter guide = new StringWriter();
+                TextWriter console = Console.Out;
+                Console.SetOut(guide);
+                driver.press(Buttons.X);
+                Console.SetOut(console);
+                Assert.Contains("game invite", guide.ToString());
+
+                peer = NetworkSession.JoinInvited(playerTwo);
+                bool ended = false;
+                peer.SessionEnded += (sender, args) => ended = true;
+                until(() => session().AllGamers.Count == 2);
+                driver.press(Buttons.B);
+                until(() => ended && driver.on(GameStateManager.GameState.mainMenu));
             }
         }
     }

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -12,6 +15,13 @@ namespace KubeBallv2.Tests
             using (GameDriver driver = new GameDriver())
             {
                 Assert.Equal("showLogo", driver.splashState());
+                Assert.Equal(Music.song, MediaPlayer.Queue.ActiveSong);
+                Assert.True(MediaPlayer.IsRepeating);
+                FieldInfo[] sounds = typeof(Music).GetFields().Where(field => field.FieldType == typeof(Music.Sound)).ToArray();
+                Assert.Equal(17, sounds.Count(field => ((Music.Sound)field.GetValue(null)).soundEffect != null));
+                driver.until(() => driver.splashState() == "showMovie");
+                object player = GameDriver.field(GameDriver.field(driver.game.splash, "movie"), "videoPlayer");
+                Assert.Equal(MediaState.Playing, player.GetType().GetProperty("State").GetValue(player));
                 driver.toTitleMenu();
                 Assert.Equal(MainMenu.State.showTitle, driver.game.mainMenu.state);
                 Assert.True(File.Exists(Path.Combine(driver.storage, "LevelInfoKubeBall.xml", "LevelInfoKubeBall.xml")));

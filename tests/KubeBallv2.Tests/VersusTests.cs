@@ -45,7 +45,7 @@ namespace KubeBallv2.Tests
         /// <summary>
         /// Puts the power ball of the given type into play and onto the given side's paddle.
         /// </summary>
-        public static void catchPowerBall(GameDriver driver, Match match, PowerBall.BallType type, int side)
+        static void catchPowerBall(GameDriver driver, Match match, PowerBall.BallType type, int side)
         {
             match.powerBallManager.currentBall = match.powerBallManager.powerBall.FindLastIndex(ball => ball.ballType == type);
             driver.until(() => match.powerBallManager.powerBall[match.powerBallManager.currentBall].state == PowerBall.State.alive);
