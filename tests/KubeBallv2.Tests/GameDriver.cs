@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -54,9 +55,27 @@ namespace KubeBallv2.Tests
         /// </summary>
         public void frame()
         {
-            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            object platform = field(game, "Platform");
             platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(platform, null);
             game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// The save file, where the game's storage keeps it.
+        /// </summary>
+        public string savePath
+        {
+            get { return Path.Combine(storage, "LevelInfoKubeBall.xml", "LevelInfoKubeBall.xml"); }
+        }
+
+        /// <summary>
+        /// A save with the given levels open, for the game to find at PRESS START.
+        /// </summary>
+        public void writeSave(bool[] levelUnlocked)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(savePath));
+            using (Stream file = File.Create(savePath))
+                new XmlSerializer(typeof(SaveData)).Serialize(file, new SaveData { levelUnlocked = levelUnlocked });
         }
 
         public void frames(int count)

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -12,17 +10,11 @@ namespace KubeBallv2.Tests
         [Fact]
         public void beatingTheLastLevelShowsGameOverAndStartGoesBackToTheMenu()
         {
-            string storage = Path.Combine(Path.GetTempPath(), "kubeball-test-" + Guid.NewGuid().ToString("N"));
-            string folder = Path.Combine(storage, "LevelInfoKubeBall.xml");
-            Directory.CreateDirectory(folder);
-            SaveData everyLevel = new SaveData();
-            everyLevel.levelUnlocked = new bool[13];
-            Array.Fill(everyLevel.levelUnlocked, true);
-            using (Stream stream = File.Create(Path.Combine(folder, "LevelInfoKubeBall.xml")))
-                new XmlSerializer(typeof(SaveData)).Serialize(stream, everyLevel);
-
-            using (GameDriver driver = new GameDriver(paid: true, storageFolder: storage))
+            using (GameDriver driver = new GameDriver(paid: true))
             {
+                bool[] everyLevel = new bool[13];
+                Array.Fill(everyLevel, true);
+                driver.writeSave(everyLevel);
                 driver.toTitleMenu();
                 driver.press(Buttons.A);
                 driver.press(Buttons.A);

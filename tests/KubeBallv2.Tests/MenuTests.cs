@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -46,16 +44,8 @@ namespace KubeBallv2.Tests
         {
             driver = new GameDriver();
             if (openLevels > 0)
-                writeSave(openLevels);
+                driver.writeSave(open(13, openLevels));
             driver.toTitleMenu();
-        }
-
-        void writeSave(int openLevels)
-        {
-            string folder = Path.Combine(driver.storage, "LevelInfoKubeBall.xml");
-            Directory.CreateDirectory(folder);
-            using (Stream file = File.Create(Path.Combine(folder, "LevelInfoKubeBall.xml")))
-                new XmlSerializer(typeof(SaveData)).Serialize(file, new SaveData { levelUnlocked = open(13, openLevels) });
         }
 
         static bool[] open(int count, int openCount)
@@ -63,17 +53,12 @@ namespace KubeBallv2.Tests
             return Enumerable.Range(0, count).Select(i => i < openCount).ToArray();
         }
 
-        static object field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
-        }
-
         /// <summary>
         /// Waits while the title menu is not yet taking input (its title still moving).
         /// </summary>
         void ready()
         {
-            driver.until(() => menu.state != MainMenu.State.showTitle || field(menu.showTitle, "phase").ToString() == "active");
+            driver.until(() => menu.state != MainMenu.State.showTitle || GameDriver.field(menu.showTitle, "phase").ToString() == "active");
         }
 
         /// <summary>
@@ -220,16 +205,16 @@ namespace KubeBallv2.Tests
             start();
             choose(0);
             choose(3);
-            object tutorials = field(menu, "tutorials");
+            object tutorials = GameDriver.field(menu, "tutorials");
             string[] pages = { "one", "two", "three", "three" };
             for (int i = 0; i < pages.Length; i++)
             {
-                Assert.Equal(pages[i], field(tutorials, "state").ToString());
+                Assert.Equal(pages[i], GameDriver.field(tutorials, "state").ToString());
                 driver.press(Buttons.DPadDown);
             }
             driver.press(Buttons.DPadUp);
             driver.press(Buttons.DPadUp);
-            Assert.Equal("one", field(tutorials, "state").ToString());
+            Assert.Equal("one", GameDriver.field(tutorials, "state").ToString());
             driver.press(Buttons.B);
             Assert.Equal(MainMenu.State.playScreen, menu.state);
         }
@@ -275,7 +260,7 @@ namespace KubeBallv2.Tests
             driver.press(Buttons.DPadDown);
             slide(Buttons.DPadLeft);
             Assert.True(Vibration.strength < 1f);
-            writeSave(6);
+            driver.writeSave(open(13, 6));
             driver.press(Buttons.DPadDown);
             Assert.Equal(open(13, 2), XmlSaveReader.saveData.levelUnlocked);
             driver.press(Buttons.A);
@@ -304,8 +289,7 @@ namespace KubeBallv2.Tests
             start();
             choose(4);
             // The platform's run loop, under Game.Run, ends once this count is above zero.
-            object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(driver.game);
-            Assert.True((int)field(platform, "_isExiting") > 0);
+            Assert.True((int)GameDriver.field(GameDriver.field(driver.game, "Platform"), "_isExiting") > 0);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace KubeBallv2.Tests
                 Assert.Equal(MediaState.Playing, player.GetType().GetProperty("State").GetValue(player));
                 driver.toTitleMenu();
                 Assert.Equal(MainMenu.State.showTitle, driver.game.mainMenu.state);
-                Assert.True(File.Exists(Path.Combine(driver.storage, "LevelInfoKubeBall.xml", "LevelInfoKubeBall.xml")));
+                Assert.True(File.Exists(driver.savePath));
                 Assert.True(TrialManager.isTrial);
             }
         }
