@@ -992,7 +992,7 @@ namespace KubeBallv2
                     randStuff = currentRound * Global.random.Next(1, 3);
                     guaranteedHits = sillyNum + (type1*3) + randStuff;
                 }
-                else if ((int)kubeType < 7)
+                else if ((int)kubeType < 8)
                 {
                     iceBreakChance = 8;
                     sillyNum = 13; type1 = (int)kubeType;

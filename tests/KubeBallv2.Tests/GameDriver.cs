@@ -131,11 +131,13 @@ namespace KubeBallv2.Tests
         }
 
         /// <summary>
-        /// A field of the game's that it keeps to itself.
+        /// A field of the game's that it keeps to itself, or a field of that field, and so on.
         /// </summary>
-        public static object field(object owner, string name)
+        public static object field(object owner, params string[] path)
         {
-            return owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            foreach (string name in path)
+                owner = owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            return owner;
         }
 
         /// <summary>
