@@ -39,10 +39,12 @@ namespace KubeBallv2
             phase = Phase.fadeIn;
         }
 
+        /// <summary>
+        /// Called on every screen change; the content only unloads when something was loaded.
+        /// </summary>
         public void unload()
         {
-            if (!content.AllowUnload())
-                return;
+            content.AllowUnload();
         }
 
         public void update(Game1 game1)

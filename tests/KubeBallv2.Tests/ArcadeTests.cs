@@ -64,16 +64,16 @@ namespace KubeBallv2.Tests
                 driver.press(Buttons.Start);
                 Assert.Equal(ArcadeMode.State.paused, arcade.state);
                 driver.press(Buttons.DPadDown);
-                holdFor(driver, Buttons.DPadLeft, 10);
+                driver.press(Buttons.DPadLeft, 0, 10);
                 Assert.True(MediaPlayer.Volume < 1, "MUSIC left lowers the music");
                 driver.press(Buttons.DPadDown);
-                holdFor(driver, Buttons.DPadRight, 5);
+                driver.press(Buttons.DPadRight, 0, 5);
                 Assert.True(Music.soundVolume > sound, "SOUND right raises the sounds");
                 driver.press(Buttons.DPadDown);
-                holdFor(driver, Buttons.DPadLeft, 10);
+                driver.press(Buttons.DPadLeft, 0, 10);
                 Assert.True(Vibration.strength < 1, "VIBRATION left weakens the rumble");
                 driver.press(Buttons.DPadDown);
-                holdFor(driver, Buttons.DPadRight, 15);
+                driver.press(Buttons.DPadRight, 0, 15);
                 Assert.True(Ball.gameHardMode && !Ball.gameNormalMode, "BALL SPEED right makes the ball fast");
                 for (int i = 0; i < 4; i++)
                     driver.press(Buttons.DPadUp);
@@ -444,14 +444,6 @@ namespace KubeBallv2.Tests
                 return driver.game.arcadeMode.state == last;
             });
             return seen;
-        }
-
-        static void holdFor(GameDriver driver, Buttons button, int frames)
-        {
-            driver.hold(0, button, true);
-            driver.frames(frames);
-            driver.hold(0, button, false);
-            driver.frames(2);
         }
 
         /// <summary>

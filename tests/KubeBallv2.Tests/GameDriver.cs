@@ -103,10 +103,13 @@ namespace KubeBallv2.Tests
             SDL_JoystickSetVirtualButton(pads[pad], Array.IndexOf(sdlButtons, button), (byte)(down ? 1 : 0));
         }
 
-        public void press(Buttons button, int pad = 0)
+        /// <summary>
+        /// Down for the given frames, then up.
+        /// </summary>
+        public void press(Buttons button, int pad = 0, int framesDown = 2)
         {
             hold(pad, button, true);
-            frames(2);
+            frames(framesDown);
             hold(pad, button, false);
             frames(2);
         }

@@ -80,14 +80,6 @@ namespace KubeBallv2.Tests
                 driver.press(button);
         }
 
-        void slide(Buttons button)
-        {
-            driver.hold(0, button, true);
-            driver.frames(3);
-            driver.hold(0, button, false);
-            driver.frames(2);
-        }
-
         void levelLocks(bool[] expected)
         {
             Assert.Equal(expected, menu.selectDifficulty.locks.Select(l => l.isUnlocked));
@@ -252,13 +244,13 @@ namespace KubeBallv2.Tests
         {
             start();
             choose(3);
-            slide(Buttons.DPadLeft);
+            driver.press(Buttons.DPadLeft, 0, 3);
             Assert.True(MediaPlayer.Volume < 1f);
             driver.press(Buttons.DPadDown);
-            slide(Buttons.DPadRight);
+            driver.press(Buttons.DPadRight, 0, 3);
             Assert.True(Music.soundVolume > 0.75f);
             driver.press(Buttons.DPadDown);
-            slide(Buttons.DPadLeft);
+            driver.press(Buttons.DPadLeft, 0, 3);
             Assert.True(Vibration.strength < 1f);
             driver.writeSave(open(13, 6));
             driver.press(Buttons.DPadDown);
