@@ -53,5 +53,17 @@ namespace DreamLibrary2
                 return false;
             }
         }
+
+        /// <summary>
+        /// Dispose releases the assets through AllowUnload, since the base path calls Unload.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                AllowUnload();
+            }
+            base.Dispose(false);
+        }
     }
 }

@@ -148,21 +148,21 @@ namespace DreamLibrary2
         public static String joinStrings(char a, char b, char c, char d, char e, char f,
                                             char g, char h, char i, char j, char k, char l)
         {
-            // d is never copied into the result, so the returned string holds 11 characters.
-            String[] strings = new String[11];
+            String[] strings = new String[12];
             strings[0] = a.ToString();
             strings[1] = b.ToString();
             strings[2] = c.ToString();
-            strings[3] = e.ToString();
-            strings[4] = f.ToString();
-            strings[5] = g.ToString();
-            strings[6] = h.ToString();
-            strings[7] = i.ToString();
-            strings[8] = j.ToString();
-            strings[9] = k.ToString();
-            strings[10] = l.ToString();
+            strings[3] = d.ToString();
+            strings[4] = e.ToString();
+            strings[5] = f.ToString();
+            strings[6] = g.ToString();
+            strings[7] = h.ToString();
+            strings[8] = i.ToString();
+            strings[9] = j.ToString();
+            strings[10] = k.ToString();
+            strings[11] = l.ToString();
             return (strings[0] + strings[1] + strings[2] + strings[3] + strings[4] + strings[5] +
-                    strings[6] + strings[7] + strings[8] + strings[9] + strings[10]);
+                    strings[6] + strings[7] + strings[8] + strings[9] + strings[10] + strings[11]);
         }
 
         public static BoundingBox createBox(float left, float top, float right, float bottom)

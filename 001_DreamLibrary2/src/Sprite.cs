@@ -141,12 +141,11 @@ namespace DreamLibrary2
         }
 
         /// <summary>
-        /// Passes the already scaled centre as the origin, but SpriteBatch scales the origin again,
-        /// so the pivot lands at the middle only when scale is 1.
+        /// Pivots on the cell's middle, in unscaled source pixels as SpriteBatch expects.
         /// </summary>
         public virtual void draw(SpriteBatch spriteBatch, Texture2D texture)
         {
-            spriteBatch.Draw(texture, this.position, animator.source, color * (alpha / 255), rotation, scaledCenter,
+            spriteBatch.Draw(texture, this.position, animator.source, color * (alpha / 255), rotation, animator.Center(),
                 scale, effects, 0f);
         }
 

@@ -42,10 +42,9 @@ namespace DreamLibrary2
 
                 if (a == "\n")
                 {
-                    // A newline moves down by twice the height of the line just finished; for an
-                    // empty line MeasureString returns zero height, so consecutive newlines do not
-                    // add space.
-                    position.Add(new Vector2(position[position.Count -1].X, position[position.Count-1].Y + font.MeasureString(text[text.Count-1]).Y * 2));
+                    // A newline moves down by twice the height of the line just finished; an empty
+                    // line measures zero high, so it counts as one line spacing.
+                    position.Add(new Vector2(position[position.Count -1].X, position[position.Count-1].Y + System.Math.Max(font.MeasureString(text[text.Count-1]).Y, font.LineSpacing) * 2));
                     text.Add("");
                     index++;
                 }
