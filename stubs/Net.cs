@@ -198,10 +198,15 @@ namespace Microsoft.Xna.Framework.Net
         public int CurrentGamerCount { get; internal set; }
     }
 
-    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>
+    public class AvailableNetworkSessionCollection : ReadOnlyCollection<AvailableNetworkSession>, IDisposable
     {
         internal AvailableNetworkSessionCollection(List<AvailableNetworkSession> list)
             : base(list)
+        {
+        }
+
+        // A find here holds nothing open once it has answered.
+        public void Dispose()
         {
         }
     }

@@ -930,7 +930,7 @@ namespace KubeBallv2
 						startPos.X += (int)(100 * _bigScale) + 5;
 					}
 
-					scaleBoxes();
+					enter();
 				}
 
 				/// <summary>

@@ -680,19 +680,15 @@ namespace KubeBallv2
         }
 
         /// <summary>
-        /// Scales both values below 1 by repeated division by 10, then returns 9.5 times their
-        /// difference as a vertical component. E.g. 360 and 300 become 0.36 and 0.30, giving 0.57;
-        /// values of different magnitude, such as 95 against 300, get different divisors.
+        /// Scales both values below 1 by repeated division by 10, with one divisor for both, then
+        /// returns 9.5 times their difference as a vertical component. E.g. 360 and 300 become
+        /// 0.36 and 0.30, giving 0.57; 95 against 105 become 0.095 and 0.105.
         /// </summary>
         private float solveY(float a, float b)
         {
-            while (Math.Abs(a) > 1)
+            while (Math.Abs(a) > 1 || Math.Abs(b) > 1)
             {
                 a = a / 10;
-            }
-
-            while (Math.Abs(b) > 1)
-            {
                 b = b / 10;
             }
 

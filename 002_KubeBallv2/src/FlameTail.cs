@@ -80,8 +80,8 @@ namespace KubeBallv2
 
             float rotate = 0;
             // Eases a quarter of the way toward the angle from the tail's previous position to the
-            // ball each frame, so the flame bends smoothly on bounces.
-            rotate = MathHelper.Lerp(rotation, GlobalMethods.findAngle(ball.position, position), 0.25f);
+            // ball each frame, the short way round, so the flame bends smoothly on bounces.
+            rotate = rotation + MathHelper.WrapAngle(GlobalMethods.findAngle(ball.position, position) - rotation) * 0.25f;
             base.initialize(ball.position, Color.White, rotate, ball.alpha, ball.scale, SpriteEffects.None);
         }
         public void update(Ball ball, Ball.FakeBall fakeBall)

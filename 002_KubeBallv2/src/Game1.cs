@@ -386,7 +386,6 @@ namespace KubeBallv2
         /// </summary>
         private void NetworkSession_InviteAccepted(object obj, InviteAcceptedEventArgs args)
         {
-            onlineMatch = new OnlineMatch(this);
             try
             {
                 // From the splash no player has been chosen yet, so the accepting pad becomes
@@ -396,11 +395,13 @@ namespace KubeBallv2
                     input.setPlayer(0, args.Gamer.PlayerIndex);
                     XmlSaveReader.findStorageDevice(args.Gamer.PlayerIndex);
                     GameStateManager.state = GameStateManager.GameState.online;
+                    onlineMatch = new OnlineMatch(this);
                     onlineMatch.joinInvite(this, args);
                 }
                 else if (args.Gamer.PlayerIndex == input.controller[0].index)
                 {
                     GameStateManager.state = GameStateManager.GameState.online;
+                    onlineMatch = new OnlineMatch(this);
                     onlineMatch.joinInvite(this, args);
                 }
                 else if (!(args.Gamer.PlayerIndex == input.controller[0].index))

@@ -2247,7 +2247,7 @@ namespace KubeBallv2
                 this.text[3].INIT("SOUNDSMITH", Colors.purple(), GlobalMethods.getV2(130, 150), 0.4f);
                 this.text[4].INIT("COMPOSER" +this.text[0].findCharacter(SString.SpecialCharacter.atSign) + "MAIL.EXAMPLE",
                     Colors.ninjaOrange(), GlobalMethods.getV2(130, 80), 0.4f);
-                this.text[5].INIT("PRESS " + this.text[0].findCharacter(SString.SpecialCharacter.leftBumper) + 
+                this.text[5].INIT("PRESS " + this.text[0].findCharacter(SString.SpecialCharacter.yButton) + 
                     " TO TELL FRIENDS", Color.White, GlobalMethods.getV2(130, 80), 0.4f);
                 this.text[6].INIT("ABOUT THIS GAME", Color.White, GlobalMethods.getV2(130, 80), 0.4f);
 
@@ -2402,7 +2402,7 @@ namespace KubeBallv2
                 this.twitterTag.updatePosition(GlobalMethods.getV2(this.information.position.X + 20, this.information.bottom() + 10));
 
                 this.directionsOne = new SString();
-                this.directionsOne.INIT("PRESS " + this.directionsOne.findCharacter(SString.SpecialCharacter.yButton) +
+                this.directionsOne.INIT("PRESS " + this.directionsOne.findCharacter(SString.SpecialCharacter.aButton) +
                     " TO ENTER A CHEAT CODE", Color.White, new Vector2(130, 400), 0.4f);
 
                 this.directionsTwo = new SString();
@@ -3008,6 +3008,7 @@ namespace KubeBallv2
                 else if (input.pressKey(Keys.S) || input.pressKey(Keys.Down))
                 {
                     if (this.index < this.text.Count - 1) this.index++;
+                    if (OnlineScreen.netType == NetworkSessionType.SystemLink) if (!(this.index < this.text.Count - 1)) this.index--;
                 }
                 else if (input.pressKey(Keys.Enter) == true || input.pressKey(Keys.Space))
                 {

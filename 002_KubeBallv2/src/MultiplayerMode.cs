@@ -441,8 +441,8 @@ namespace KubeBallv2
                 public SpeedScaler(Vector2 startPos, float _smallScale, float _bigScale)
                 {
                     increment = 0.02f;
-                    // The starting value comes from the sound volume until enter() reloads it from
-                    // the difficulty flags.
+                    // The sound volume is only a fallback: enter() below reads the value from the
+                    // difficulty flags, so building the bar keeps the chosen difficulty.
                     current = Music.soundVolume;
                     max = 1.0f;
                     boxes = new List<Box>();
@@ -453,7 +453,7 @@ namespace KubeBallv2
                         // 45.
                         startPos.X += (int)(100 * _bigScale) + 5;
                     }
-                    scaleBoxes();
+                    enter();
                 }
                 public void enter()
                 {
@@ -1048,9 +1048,10 @@ namespace KubeBallv2
                             multiMode.beginNewMatch();
                             break;
                         case TextState.exit:
-                            // Exit goes straight to the main menu without stopping the celebration
-                            // music, unlike the pause menu exit.
+                            // Exit stops the celebration and the paused sounds, as the pause menu
+                            // exit does.
                             GameStateManager.state = GameStateManager.GameState.mainMenu;
+                            Music.stopAll();
                             break;
                     }
                 }
@@ -1076,6 +1077,7 @@ namespace KubeBallv2
                             break;
                         case TextState.exit:
                             GameStateManager.state = GameStateManager.GameState.mainMenu;
+                            Music.stopAll();
                             break;
                     }
                 }

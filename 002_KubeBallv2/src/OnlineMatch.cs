@@ -210,6 +210,12 @@ namespace KubeBallv2
             try
             {
                 networkSession = NetworkSession.EndCreate(result);
+                // A creation cancelled while it was under way keeps no session.
+                if (state != State.creatingMatch)
+                {
+                    networkSession.Dispose();
+                    return;
+                }
                 hookEvents();
                 state = State.inLobby;
             }
@@ -253,6 +259,8 @@ namespace KubeBallv2
                 // Waits before reading quality-of-service values from the found sessions; this
                 // blocks the thread running the callback for two seconds.
                 System.Threading.Thread.Sleep(2000);
+                // A search cancelled before now joins nothing.
+                if (state != State.lookingForMatch) return;
                 int saver = -1;
                 // Tries round-trip thresholds of 0.05, 0.1, 0.15 and 0.2 seconds, joining the
                 // first eligible session under the current threshold.
@@ -344,6 +352,10 @@ namespace KubeBallv2
                 destroySession();
                 displayError(e.Message);
                 GameStateManager.state = GameStateManager.GameState.mainMenu;
+            }
+            finally
+            {
+                if (availableNetworkSessionCollection != null) availableNetworkSessionCollection.Dispose();
             }
         }
 
@@ -487,10 +499,11 @@ namespace KubeBallv2
                 foreach (LocalNetworkGamer gamer in networkSession.LocalGamers)
                 {
                     if (gamer.SignedInGamer.PlayerIndex != game1.input.controller[0].index) continue;
-                    // InOrder delivery keeps packets in sequence, which the message bytes rely on;
-                    // the client's input packets use None instead, since a lost or stale stick
-                    // reading is replaced by the next one.
-                    gamer.SendData(packetWriter, SendDataOptions.InOrder);
+                    // Reliable, in-order delivery keeps packets in sequence and makes sure the
+                    // one-time message bytes, cleared once sent, arrive; the client's input
+                    // packets use None instead, since a lost or stale stick reading is replaced by
+                    // the next one.
+                    gamer.SendData(packetWriter, SendDataOptions.ReliableInOrder);
                     Debug.WriteLine("Sent: " + networkSession.BytesPerSecondSent);
                     Debug.WriteLine("Received: " + networkSession.BytesPerSecondReceived);
                 }
@@ -813,7 +826,7 @@ namespace KubeBallv2
                     {
                         FromClientPaddle.leftThumbStick = packetReader.ReadVector2();
 
-                        FromClientPaddle.pressedA = packetReader.ReadBoolean();
+                        FromClientPaddle.pressedA |= packetReader.ReadBoolean();
 
                         roundTripTime = sender.RoundtripTime;
                     }
@@ -876,6 +889,7 @@ namespace KubeBallv2
             {
             }
             networkSession = null;
+            state = State.offlineLobby;
             GameStateManager.state = GameStateManager.GameState.mainMenu;
         }
 

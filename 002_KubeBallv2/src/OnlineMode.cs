@@ -27,7 +27,7 @@ namespace KubeBallv2
 
             #region variables
 
-            bool isActive;
+            public bool isActive;
 
             #endregion
 
@@ -1040,11 +1040,13 @@ namespace KubeBallv2
             }
 
             // The menu's input is handled before the Start check below, every frame on both host
-            // and client, and the match keeps updating behind an open menu.
+            // and client, and the match keeps updating behind an open menu. Start opens the menu
+            // only when it was shut before this frame, since the menu's own Start closes it.
+            bool menuWasOpen = pauseManager.isActive;
             pauseManager.update(game1, onlineMatch);
 
             
-            pause(game1);
+            if (!menuWasOpen) pause(game1);
         }
 
         #endregion

@@ -875,7 +875,7 @@ namespace KubeBallv2
             {
                 if (randomTimer.isOver())
                     randomY = Global.random.Next(match.topBounds() + (int)((float)ball.scaledHeight * .8f),
-                        match.bottomBounds() + (int)((float)ball.scaledHeight * .8f));
+                        match.bottomBounds() - (int)((float)ball.scaledHeight * .8f));
             }
 
             private void breakIce(Match match, Paddle thisPaddle)

@@ -380,12 +380,15 @@ namespace KubeBallv2 {
 
             public void update(Match match) {
                 if (!isAlive) return;
+                // The wave frees its slot once all its particles have faded.
+                isAlive = false;
                 for (int i = 0; i < particles.Length; i++) {
                     // Wave particles end only by fading here; their life timer is never checked.
                     particles[i].move(match);
                     if (particles[i].fadeOut()) {
                         particles[i].alive = false;
                     }
+                    else isAlive = true;
                 }
             }
 

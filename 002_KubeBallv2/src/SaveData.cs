@@ -168,10 +168,11 @@ namespace KubeBallv2
                     container.DeleteFile(levelFile);
                 }
 
-                Stream stream = container.CreateFile(levelFile);
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
-                xmlSerializer.Serialize(stream, saveData);
-                stream.Close();
+                using (Stream stream = container.CreateFile(levelFile))
+                {
+                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
+                    xmlSerializer.Serialize(stream, saveData);
+                }
 
                 // The overlay is updated only after the file is written; if saving throws, no
                 // unlock is shown, though saveData has already changed in memory.
@@ -239,12 +240,13 @@ namespace KubeBallv2
 
                 if (container.FileExists(levelFile))
                 {
-                    Stream stream = container.OpenFile(levelFile, FileMode.Open);
-                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
-                    // The loaded object replaces saveData outright, so the array length comes from
-                    // the file rather than from initialize.
-                    saveData = (SaveData)xmlSerializer.Deserialize(stream);
-                    stream.Close();
+                    using (Stream stream = container.OpenFile(levelFile, FileMode.Open))
+                    {
+                        XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
+                        // The loaded object replaces saveData outright, so the array length comes
+                        // from the file rather than from initialize.
+                        saveData = (SaveData)xmlSerializer.Deserialize(stream);
+                    }
                 }
                 else
                 {
@@ -254,10 +256,11 @@ namespace KubeBallv2
                     {
                         saveData.levelUnlocked[i] = i < 2;
                     }
-                    Stream stream = container.CreateFile(levelFile);
-                    XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
-                    xmlSerializer.Serialize(stream, saveData);
-                    stream.Close();
+                    using (Stream stream = container.CreateFile(levelFile))
+                    {
+                        XmlSerializer xmlSerializer = new XmlSerializer(typeof(SaveData));
+                        xmlSerializer.Serialize(stream, saveData);
+                    }
                 }
             }
             catch (Exception)

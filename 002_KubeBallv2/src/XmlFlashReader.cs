@@ -33,15 +33,15 @@ namespace KubeBallv2
             textureAtlas = new TextureAtlas();
             Stream stream = TitleContainer.OpenStream(fileName);
             var document = XDocument.Load(stream);
+            stream.Dispose();
             var dataFromXml = from x in document.Descendants("TextureAtlas")
                               select new TextureAtlas
                               {
                                   subText = (from i in x.Descendants("SubTexture")
                                              select new SubTexture
                                              {
-                                                 // This converts the whole attribute node rather than
-                                                 // its Value, unlike the numeric fields below.
-                                                 name = Convert.ToString(i.Attribute("name")),
+                                                 // The name is optional, so a missing one reads as null.
+                                                 name = (string)i.Attribute("name"),
                                                  x = Convert.ToInt32(i.Attribute("x").Value),
                                                  y = Convert.ToInt32(i.Attribute("y").Value),
                                                  width = Convert.ToInt32(i.Attribute("width").Value),

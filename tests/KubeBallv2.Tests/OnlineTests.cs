@@ -35,6 +35,11 @@ namespace KubeBallv2.Tests
                 session().Dispose();
         }
 
+        bool pauseOpen()
+        {
+            return (bool)GameDriver.field(driver.game.onlineMatch.onlineMode, "pauseManager", "isActive");
+        }
+
         string onlineState()
         {
             return GameDriver.field(driver.game.onlineMatch, "state").ToString();
@@ -91,6 +96,10 @@ namespace KubeBallv2.Tests
         [Fact]
         public void theGameHostsASystemLinkMatchThatTheClientsStickPlays()
         {
+            // The ball speed of a new run, which online play takes as it is.
+            Ball.gameEasyMode = false;
+            Ball.gameNormalMode = true;
+            Ball.gameHardMode = false;
             using (driver = new GameDriver(paid: true))
             {
                 choose(1, 1);
@@ -107,6 +116,7 @@ namespace KubeBallv2.Tests
 
                 bothReady();
                 until(() => started);
+                Assert.Equal(new[] { false, true, false }, new[] { Ball.gameEasyMode, Ball.gameNormalMode, Ball.gameHardMode });
                 Match match = driver.game.onlineMatch.onlineMode.match;
                 float paddleY = match.paddle[1].position.Y;
                 NetworkGamer sender;
@@ -162,6 +172,12 @@ namespace KubeBallv2.Tests
                 Assert.Equal(400f, match.paddle[1].position.Y);
                 Assert.Equal(GameStateManager.GameState.online, GameStateManager.state);
 
+                // Start opens the pause menu and Start closes it.
+                driver.press(Buttons.Start);
+                Assert.True(pauseOpen());
+                driver.press(Buttons.Start);
+                Assert.False(pauseOpen());
+
                 driver.stick(0, 0, 1);
                 NetworkGamer sender;
                 Vector2 stick = Vector2.Zero;
@@ -208,7 +224,32 @@ namespace KubeBallv2.Tests
                     new[] { Gamer.SignedInGamers[PlayerIndex.Two] }, 2, 1, new NetworkSessionProperties(), null, null));
                 NetworkSession.raiseInviteAcceptedForTest(new InviteAcceptedEventArgs(Gamer.SignedInGamers[PlayerIndex.One]));
                 until(() => driver.on(GameStateManager.GameState.online) && onlineState() == "inLobby" && peer.RemoteGamers.Count == 1);
+
+                // Only player one's pad may take an invite; another's leaves the match as it is.
+                OnlineMatch joined = driver.game.onlineMatch;
+                NetworkSession.raiseInviteAcceptedForTest(new InviteAcceptedEventArgs(Gamer.SignedInGamers[PlayerIndex.Two]));
+                Assert.Same(joined, driver.game.onlineMatch);
+                Assert.Equal("inLobby", onlineState());
                 peer.Dispose();
+            }
+        }
+
+        [Fact]
+        public void bWhileSearchingJoinsNoSessionWhenTheSearchEndsLater()
+        {
+            using (driver = new GameDriver(paid: true))
+            {
+                peer = NetworkSession.EndCreate(NetworkSession.BeginCreate(NetworkSessionType.PlayerMatch,
+                    new[] { Gamer.SignedInGamers[PlayerIndex.Two] }, 2, 0, new NetworkSessionProperties(), null, null));
+                choose(0, 0);
+                driver.until(() => driver.on(GameStateManager.GameState.online));
+                Assert.Equal("lookingForMatch", onlineState());
+                driver.press(Buttons.B);
+                driver.until(() => driver.on(GameStateManager.GameState.mainMenu));
+                System.Threading.Thread.Sleep(4000);
+                peer.Update();
+                Assert.Empty(peer.RemoteGamers);
+                Assert.Null(session());
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using KubeBallv2.Specials;
@@ -72,6 +73,8 @@ namespace KubeBallv2.Tests
                 Assert.Equal(MultiplayerMode.State.showGame, mode.state);
                 losePoint(driver, 1);
                 driver.until(() => mode.state == MultiplayerMode.State.tally);
+                // The five seconds of fireworks launch a wave every 0.15 s to the end.
+                Assert.Contains(mode.match.firework.wave, wave => wave.isAlive && wave.particles.Any(particle => particle.alpha > 230));
                 Assert.Equal(1, GameDriver.field(mode.tallyManager, "leftWins"));
                 driver.press(Buttons.A);
                 driver.until(() => mode.state == MultiplayerMode.State.showGame);

@@ -78,8 +78,9 @@ namespace KubeBallv2.Specials
                 float finalRadians = GlobalMethods.findAngle(position, match.ball[0].position);
 
 
-                // Eases 45 percent of the way to the target angle each update instead of snapping.
-                rotation = MathHelper.Lerp(rotation, finalRadians, 0.45f);
+                // Eases 45 percent of the way to the target angle each update instead of snapping,
+                // the short way round.
+                rotation += MathHelper.WrapAngle(finalRadians - rotation) * 0.45f;
                 direction = match.ball[0].position - position;
                 direction.Normalize();
 
