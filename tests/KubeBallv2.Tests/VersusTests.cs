@@ -48,6 +48,9 @@ namespace KubeBallv2.Tests
         /// </summary>
         static void catchPowerBall(GameDriver driver, Match match, PowerBall.BallType type, int side)
         {
+            // The ball runs up and down the middle, so no point ends the match meanwhile.
+            match.ball[0].position = new Vector2(640, 360);
+            match.ball[0].direction = new Vector2(0, 1);
             match.powerBallManager.currentBall = match.powerBallManager.powerBall.FindLastIndex(ball => ball.ballType == type);
             driver.until(() => match.powerBallManager.powerBall[match.powerBallManager.currentBall].state == PowerBall.State.alive);
             match.powerBallManager.powerBall[match.powerBallManager.currentBall].position = match.paddle[side].position;
